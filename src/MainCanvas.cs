@@ -8,6 +8,7 @@ public class MainCanvas : MonoBehaviour
 {
     void Start()
     {
+        StartCoroutine(Load());
     }
 
     /// <summary>
