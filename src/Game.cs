@@ -256,7 +256,7 @@ public class Game : MonoBehaviour
 
         // Clears merge flags so each tile merges at most once per swipe.
         for (int i = 0; i < fs.Count; i++) fs[i].Reset_is_summ();
-        IsWin(); Is_End();
+        IsWin(); if (pause == false) Is_End();
     }
 
     private void AddNew(int nap, bool is_perem)

@@ -149,7 +149,7 @@ public class MainCanvas : MonoBehaviour
     {
 
         // Calls into the Android ad library, so this only runs on Android.
-        AndroidJavaObject javaObj = new AndroidJavaObject("com.yfyx.adunitylib.Unity2AndroidAD");
+        using AndroidJavaObject javaObj = new AndroidJavaObject("com.yfyx.adunitylib.Unity2AndroidAD");
         javaObj.Call("ClearUserData");
     }
 }

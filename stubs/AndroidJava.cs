@@ -8,11 +8,13 @@ namespace UnityEngine
 {
     public delegate void AndroidJavaRunnable();
 
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         readonly string className;
 
         public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+
+        public void Dispose() { }
 
         public void Call(string methodName, params object[] args) { Invoke(methodName, args); }
         public T Call<T>(string methodName, params object[] args) { return Result<T>(Invoke(methodName, args)); }
