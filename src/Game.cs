@@ -335,7 +335,7 @@ public class Game : MonoBehaviour
         {
             for (int j = 0; j < SizeTile; j++)
             {
-                if (is_set_Сhip(i, j) == false)
+                if (is_set_Chip(i, j) == false)
                 {
                     is_end = false; break;
                 }
@@ -353,7 +353,7 @@ public class Game : MonoBehaviour
     /// True when the cell holds a tile that cannot merge with its right or lower neighbour.
     /// Checking only those two directions covers every pair once.
     /// </summary>
-    private bool is_set_Сhip(int row, int col)
+    private bool is_set_Chip(int row, int col)
     {
         bool is_end = false;
         int num = 0;
