@@ -39,34 +39,34 @@ public class Tile : MonoBehaviour {
         {
             r = gameObject.GetComponent<SpriteRenderer>();
         }
-        int gb = 0;
-        int rg = 0;
+        int green_fall = 0;
+        int blue_fall = 0;
         if (Num <= 4)
         {
-            gb = 0; rg = 0;
+            green_fall = 0; blue_fall = 0;
             Text.color = new Color(0 / 255f, 0 / 255f, 0 / 255f, 1);
         }
         else if (Num >= 8 && Num <= 64)
         {
             // Tint rises with value, e.g. 8 gives 31 and 64 gives 255.
-            gb = Num * 4 - 1; rg = Num * 4 - 1;
+            green_fall = Num * 4 - 1; blue_fall = Num * 4 - 1;
             Text.color = new Color(255 / 255f, 255 / 255f, 255 / 255f, 1);
         }
         else if (Num >= 128 && Num <= 2048)
         {
-            gb = 0;
-            if (Num >= 1024) rg = 255;
-            else rg = (Num / 2 - 1);
+            green_fall = 0;
+            if (Num >= 1024) blue_fall = 255;
+            else blue_fall = (Num / 2 - 1);
 
             Text.color = new Color(0 / 255f, 0 / 255f, 0 / 255f, 1);
         }
         else
         {
-            gb = 255; rg = 255;
+            green_fall = 255; blue_fall = 255;
             Text.color = new Color(255 / 255f, 255 / 255f, 255 / 255f, 1);
         }
         // Red stays full while green and blue fall, so higher values look warmer.
-        r.color = new Color(255f / 255, (255 - gb) / 255f, (255 - rg) / 255f, 1);
+        r.color = new Color(255f / 255, (255 - green_fall) / 255f, (255 - blue_fall) / 255f, 1);
 
         // Font size shrinks as the number of digits grows, so text fits the tile.
         if (Num <= 99) Text.fontSize = 96;
