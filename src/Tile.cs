@@ -44,13 +44,13 @@ public class Tile : MonoBehaviour {
         if (Num <= 4)
         {
             green_fall = 0; blue_fall = 0;
-            Text.color = new Color(0 / 255f, 0 / 255f, 0 / 255f, 1);
+            Text.color = Color.black;
         }
         else if (Num >= 8 && Num <= 64)
         {
             // Tint rises with value, e.g. 8 gives 31 and 64 gives 255.
             green_fall = Num * 4 - 1; blue_fall = Num * 4 - 1;
-            Text.color = new Color(255 / 255f, 255 / 255f, 255 / 255f, 1);
+            Text.color = Color.white;
         }
         else if (Num >= 128 && Num <= 2048)
         {
@@ -58,12 +58,12 @@ public class Tile : MonoBehaviour {
             if (Num >= 1024) blue_fall = 255;
             else blue_fall = (Num / 2 - 1);
 
-            Text.color = new Color(0 / 255f, 0 / 255f, 0 / 255f, 1);
+            Text.color = Color.black;
         }
         else
         {
             green_fall = 255; blue_fall = 255;
-            Text.color = new Color(255 / 255f, 255 / 255f, 255 / 255f, 1);
+            Text.color = Color.white;
         }
         // Red stays full while green and blue fall, so higher values look warmer.
         r.color = new Color(255f / 255, (255 - green_fall) / 255f, (255 - blue_fall) / 255f, 1);
